@@ -93,7 +93,7 @@ public class HardwareInformationV3Model
         byte[] compressed;
         using (var stream = new MemoryStream())
         {
-            using (var compressor = new GZipStream(stream, CompressionLevel.SmallestSize))
+            using (var compressor = new GZipStream(stream, CompressionLevel.Optimal))
             {
                 compressor.Write(data, 0, data.Length);
             }

@@ -166,6 +166,8 @@ namespace Dorlario.MachineLicenceManagement
             //check if this key is valid
             var keyCheckResult = ((ICryptoLib)new CryptoLibV1()).CheckKey(lic.Key, lic.maschid, validOptions, identifier, noMacCheck);
             identifier = keyCheckResult.Identifier;
+            permissions = keyCheckResult.LicensedProductId;
+            validDate = keyCheckResult.ValidUntil;
 
             if (keyCheckResult.ErrorCode == 0 && keyCheckResult.IsValid)
             {

@@ -97,19 +97,18 @@ namespace Dorlario.MachineLicenceManagement
             }
 
             string identifier = "0-0";
-            DateTime foundDate = new DateTime();
             if (licence != null)
             {
-                int check = c.checkKey(licence.Key.Split('-'), licence.maschid, new HardwareInformation().GetPossibleSerials(), ref identifier, out int permissions, out foundDate, this.noMacCheck);
-                if (check == 1) //Lizenz gültig
+                var check = c.CheckKey(licence.Key, licence.maschid, new HardwareInformation().GetPossibleSerials(), identifier, this.noMacCheck);
+                if (check.IsValid) //Lizenz gültig
                 {
-                    licence.Identifier = identifier;
-                    licence.validDate = foundDate;
-                    result = lr.SaveLicence(licence);
+                    licence.Identifier = check.Identifier;
+                    licence.validDate = check.ValidUntil;
+                    result = (int)lr.SaveLicence(licence);
                 }
                 else
                 {
-                    MessageBox.Show("Fehlernr " + check.ToString());
+                    MessageBox.Show("Fehlernr " + check.ErrorCode.ToString());
                 }
             }
 
@@ -148,19 +147,18 @@ namespace Dorlario.MachineLicenceManagement
             licence.Customer = this.txt_Customer.Text;
 
             string identifier = "0-0";
-            DateTime foundDate = new DateTime();
             if (licence != null)
             {
-                int check = c.checkKey(licence.Key.Split('-'), licence.maschid, new HardwareInformation().GetPossibleSerials(), ref identifier, out int permissions, out foundDate, this.noMacCheck);
-                if (check == 1) //Lizenz gültig
+                var check = c.CheckKey(licence.Key, licence.maschid, new HardwareInformation().GetPossibleSerials(), identifier, this.noMacCheck);
+                if (check.IsValid) //Lizenz gültig
                 {
-                    licence.Identifier = identifier;
-                    licence.validDate = foundDate;
-                    result = lr.SaveLicence(licence);
+                    licence.Identifier = check.Identifier;
+                    licence.validDate = check.ValidUntil;
+                    result = (int)lr.SaveLicence(licence);
                 }
                 else
                 {
-                    MessageBox.Show("Fehlernr " + check.ToString());
+                    MessageBox.Show("Fehlernr " + check.ErrorCode.ToString());
                 }
             }
 
@@ -218,31 +216,27 @@ namespace Dorlario.MachineLicenceManagement
             string maschineID = string.IsNullOrEmpty(this.masch_box.Text) ? "123" : this.masch_box.Text;
             string cpuserial = (new HardwareInformation()).GetHardwareInfoV1(false);
 
-            string[] lic = c.generateKey(kunde, maschineID, cpuserial, valid, permissions);
+            string lic = c.GenerateKey(kunde, maschineID, cpuserial, DateTime.Now, valid, permissions);
 
             string indentifyer = "0-0";
 
             LicenceImport licence = new LicenceImport();
-            foreach (string i in lic)
-            {
-                licence.Key += i + "-";
-            }
-            licence.Key = licence.Key.Remove(licence.Key.Length - 1, 1);
+            licence.Key = lic;
             licence.maschid = maschineID;
             licence.Customer = kunde;
             licence.IsTestLicence = true;
 
-            int test = c.checkKey(lic, maschineID, new HardwareInformation().GetPossibleSerials(), ref indentifyer, out permissions, out valid, false);
-            if (test == 1) //Lizenz gültig
+            var test = c.CheckKey(lic, maschineID, new HardwareInformation().GetPossibleSerials(), indentifyer, false);
+            if (test.IsValid) //Lizenz gültig
             {
-                licence.Identifier = indentifyer;
-                licence.validDate = valid;
+                licence.Identifier = test.Identifier;
+                licence.validDate = test.ValidUntil;
                 LicenceRepository lr = new LicenceRepository();
-                result = lr.SaveLicence(licence);
+                result = (int)lr.SaveLicence(licence);
             }
             else
             {
-                MessageBox.Show("Fehlernr " + test.ToString());
+                MessageBox.Show("Fehlernr " + test.ErrorCode.ToString());
             }
 
             if (result == 0)

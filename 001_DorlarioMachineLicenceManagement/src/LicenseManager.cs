@@ -54,7 +54,7 @@ public class LicenseManager: ILicenseManager
         var customer     = "Testcustomer";
         var machineId    = "123";
 
-        string hardwareId = new HardwareInformation().GetHardwareInfoV1(false);
+        string hardwareId = new HardwareInformation().GetPossibleSerials(true, true).FirstOrDefault();
         string key = cry.GenerateKey(customer, machineId, hardwareId, System.DateTime.Now, validUntil, (int)productId);
 
         var lic = new LicenceImport()

@@ -5,6 +5,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
+using Dorlario.MachineLicenceManagement.Tests;
+
 using Xunit;
 
 namespace Dorlario.MachineLicenceManagement.Forms.Tests
@@ -12,10 +14,8 @@ namespace Dorlario.MachineLicenceManagement.Forms.Tests
     /// <summary>
     /// Drives the real dialog, as the designer builds it, under Xvfb.
     /// </summary>
-    public class ManageLicencesTests : IDisposable
+    public class ManageLicencesTests : LicenceFolderTests
     {
-        private static readonly string LicenceFolder = UseFreshLicenceFolder();
-
         private readonly ManageLicences dialog = new ManageLicences();
 
         public ManageLicencesTests()
@@ -24,29 +24,16 @@ namespace Dorlario.MachineLicenceManagement.Forms.Tests
             Application.DoEvents();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             this.dialog.Dispose();
-            foreach (var file in Directory.GetFiles(LicenceFolder, "*.lic"))
-            {
-                File.Delete(file);
-            }
-        }
-
-        private static string UseFreshLicenceFolder()
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "mlm-forms-tests-" + Guid.NewGuid().ToString("N"));
-            LicenceRepository.CustomLicencePath = folder;
-            Directory.CreateDirectory(folder);
-            return folder;
+            base.Dispose();
         }
 
         private T Find<T>(string name) where T : Control => (T)this.dialog.Controls.Find(name, true).Single();
 
-        private static string[] StoredLicenceFiles() => Directory.GetFiles(LicenceFolder, "*.lic");
-
         private static string KeyForThisMachine(string machineId, int permissions, DateTime validUntil) =>
-            new CryptoLibV1().GenerateKey("Acme", machineId, new HardwareInformation().GetHardwareInfoV1(false), DateTime.Now, validUntil, permissions);
+            new CryptoLibV1().GenerateKey("Acme", machineId, HardwareIdOfThisMachine, DateTime.Now, validUntil, permissions);
 
         /// <summary>
         /// Clicks the button while a timer answers each dialog that opens: its caption is kept, then
@@ -128,7 +115,6 @@ namespace Dorlario.MachineLicenceManagement.Forms.Tests
         public void ImportManually_KeyForThisMachine_IsStored_AndTheHostReadsItsOptions()
         {
             var validUntil = DateTime.Now.AddMonths(3);
-            var monthEnd = new DateTime(validUntil.Year, validUntil.Month, DateTime.DaysInMonth(validUntil.Year, validUntil.Month));
             this.Find<TextBox>("txt_Customer").Text = "Acme";
             this.Find<TextBox>("txt_MachineID").Text = "4711";
             this.Find<MaskedTextBox>("maskedTextBox1").Text = KeyForThisMachine("4711", 5, validUntil);
@@ -137,7 +123,7 @@ namespace Dorlario.MachineLicenceManagement.Forms.Tests
             Assert.Single(StoredLicenceFiles());
 
             Assert.Equal(5, CryptoLib.CheckLicence(out int remainingDays));
-            Assert.Equal((monthEnd - DateTime.Now).Days, remainingDays);
+            Assert.Equal((MonthEnd(validUntil) - DateTime.Now).Days, remainingDays);
         }
 
         [Fact]
@@ -162,6 +148,19 @@ namespace Dorlario.MachineLicenceManagement.Forms.Tests
 
             Assert.Equal(new[] { "Message" }, this.Click("btn_ImportFromFile"));
             Assert.Equal(licence.Key, new LicenceRepository().GetLicences().Single().Key);
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void ImportFromFile_FileThatIsNoLicence_ShowsTheErrorBox_AndStoresNothing()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".lic");
+            File.WriteAllText(file, "this is not a licence file");
+            this.Find<TextBox>("txt_Filename").Text = file;
+            this.Find<Button>("btn_ImportFromFile").Enabled = true;
+
+            Assert.Equal("Error", this.Click("btn_ImportFromFile").Last());
+            Assert.Empty(StoredLicenceFiles());
             File.Delete(file);
         }
 

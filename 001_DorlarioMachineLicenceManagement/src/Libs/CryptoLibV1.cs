@@ -109,7 +109,7 @@ namespace Dorlario.MachineLicenceManagement
             DateTime RetVal;
             RetVal = new DateTime();
 
-            var parts = key.Split('-');
+            var parts = (key ?? "").Split('-');
 
             if (parts.Length != 6)
             {

@@ -58,7 +58,7 @@ namespace Dorlario.MachineLicenceManagement
 
         public LicenseValidationResult CheckKey(string key, string machineId, IEnumerable<string> possibleHardwareIds, string identifier, bool doNotCheckHardwareId = false)
         {
-            var splits = key.Split('-');
+            var splits = (key ?? "").Split('-');
             DateTime startDate;
             DateTime untilDate;
             try

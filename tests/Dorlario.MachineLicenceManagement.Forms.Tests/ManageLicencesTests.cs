@@ -58,6 +58,26 @@ namespace Dorlario.MachineLicenceManagement.Forms.Tests
             return captions;
         }
 
+        /// <summary>
+        /// Writes the content to a file outside the licence folders, puts its path into the file-name box
+        /// and enables the button, as the file picker does, then clicks Import from file.
+        /// </summary>
+        private List<string> ImportFromFile(string fileContent)
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".lic");
+            File.WriteAllText(file, fileContent);
+            try
+            {
+                this.Find<TextBox>("txt_Filename").Text = file;
+                this.Find<Button>("btn_ImportFromFile").Enabled = true;
+                return this.Click("btn_ImportFromFile");
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         private bool KeyPressIsRefused(string boxName, char keyChar)
         {
             var args = new KeyPressEventArgs(keyChar);
@@ -141,27 +161,16 @@ namespace Dorlario.MachineLicenceManagement.Forms.Tests
         public void ImportFromFile_LicFile_IsStored()
         {
             var licence = new LicenceImport { Customer = "Acme", maschid = "4711", Key = KeyForThisMachine("4711", 4, DateTime.Now.AddMonths(2)) };
-            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".lic");
-            File.WriteAllText(file, licence.ToFileContent());
-            this.Find<TextBox>("txt_Filename").Text = file;
-            this.Find<Button>("btn_ImportFromFile").Enabled = true;
 
-            Assert.Equal(new[] { "Message" }, this.Click("btn_ImportFromFile"));
+            Assert.Equal(new[] { "Message" }, this.ImportFromFile(licence.ToFileContent()));
             Assert.Equal(licence.Key, new LicenceRepository().GetLicences().Single().Key);
-            File.Delete(file);
         }
 
         [Fact]
         public void ImportFromFile_FileThatIsNoLicence_ShowsTheErrorBox_AndStoresNothing()
         {
-            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".lic");
-            File.WriteAllText(file, "this is not a licence file");
-            this.Find<TextBox>("txt_Filename").Text = file;
-            this.Find<Button>("btn_ImportFromFile").Enabled = true;
-
-            Assert.Equal("Error", this.Click("btn_ImportFromFile").Last());
+            Assert.Equal("Error", this.ImportFromFile("this is not a licence file").Last());
             Assert.Empty(StoredLicenceFiles());
-            File.Delete(file);
         }
 
         [Fact]

@@ -189,6 +189,44 @@ namespace Dorlario.MachineLicenceManagement.Forms.Tests
         }
 
         [Fact]
+        public void Help_LeavesTheModalDialogOpen()
+        {
+            Directory.CreateDirectory("Hilfe");
+            File.WriteAllText("Hilfe\\Full.chm", "");
+            bool helpReturned = false, openAfterHelp = false;
+            try
+            {
+                using (var modal = new ManageLicences())
+                using (var timer = new Timer { Interval = 200 })
+                {
+                    modal.Shown += (sender, e) =>
+                    {
+                        ((Button)modal.Controls.Find("btn_Help", true).Single()).PerformClick();
+                        helpReturned = true;
+                    };
+                    timer.Tick += (sender, e) =>
+                    {
+                        Application.OpenForms.Cast<Form>().Where(x => x.Modal && x.Visible && x != modal).ToList().ForEach(x => x.Close());
+                        if (helpReturned)
+                        {
+                            openAfterHelp = modal.Visible;
+                            modal.Close();
+                        }
+                    };
+                    timer.Start();
+                    modal.ShowDialog();
+                }
+            }
+            finally
+            {
+                File.Delete("Hilfe\\Full.chm");
+                Directory.Delete("Hilfe");
+            }
+            Assert.True(helpReturned);
+            Assert.True(openAfterHelp);
+        }
+
+        [Fact]
         public void SaveRequest_WritesMachineIdPermissionsAndThisMachinesHardware()
         {
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".lrq");

@@ -301,7 +301,7 @@ namespace Dorlario.MachineLicenceManagement
             // btn_Help
             // 
             this.btn_Help.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.btn_Help.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btn_Help.DialogResult = System.Windows.Forms.DialogResult.None;
             this.btn_Help.FlatAppearance.BorderSize = 0;
             this.btn_Help.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.btn_Help.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));

@@ -45,14 +45,14 @@ public static class Extensions
         var rest = new StringBuilder();
         var i = 0;
 
-        while (!result.ToString().EndsWith(match))
+        while (i < inputString.Length && !result.ToString().EndsWith(match))
             result.Append(inputString[i++]);
 
         while (i < inputString.Length)
             rest.Append(inputString[i++]);
 
         remaining = rest.ToString();
-        return result.Remove(result.Length - match.Length, match.Length).ToString();
+        return result.ToString().EndsWith(match) ? result.Remove(result.Length - match.Length, match.Length).ToString() : result.ToString();
     }
 
     public static void CopyStream(this Stream input, Stream output)

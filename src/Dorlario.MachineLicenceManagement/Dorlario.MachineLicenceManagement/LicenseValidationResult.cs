@@ -11,13 +11,13 @@ namespace Dorlario.MachineLicenceManagement
 
         /// <summary>
         /// Returns if the license is valid. This is
-        /// <see langword="true"/> only if <see cref="ErrorCode"/> is SUC_None and all other license properties state a valid license
+        /// <see langword="true"/> only if <see cref="ErrorCode"/> is <see cref="LicenseValidationErrorCode.None"/> and all other license properties state a valid license
         /// </summary>
         public override bool IsValid => base.IsValid && ErrorCode == LicenseValidationErrorCode.None;
 
-        internal LicenseValidationResult(string licenseKey, LicenseValidationErrorCode errrorCode) : base(licenseKey)
+        internal LicenseValidationResult(string licenseKey, LicenseValidationErrorCode errorCode) : base(licenseKey)
         {
-            ErrorCode = errrorCode;
+            ErrorCode = errorCode;
             LicensedProductId = 0;
             ValidAfter = DateTime.MinValue;
             ValidUntil = DateTime.MinValue;

@@ -147,8 +147,7 @@ namespace Dorlario.MachineLicenceManagement
                 Extensions.Extensions.ReadUntil(json, "\"MAC\"", out json);
                 nic.MAC = Extensions.Extensions.ReadUntil(json, ",", out json).Replace("\"", "").Replace(":", "");
 
-                var tmp = "";
-                var ipExists = Extensions.Extensions.ReadUntil(json, "\"Description\"", out tmp).TrimEnd(' ', ',');
+                var ipExists = Extensions.Extensions.ReadUntil(json, "\"Description\"", out _).TrimEnd(' ', ',');
 
                 if (!string.IsNullOrEmpty(ipExists))
                 {
